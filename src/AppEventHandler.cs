@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnionAssets.FLE;
 
 /// <summary>
 /// Bootstrap object. It sets up the services once, then survives every scene load so its ad, pause
@@ -89,8 +90,8 @@ public class AppEventHandler :  MonoBehaviour {
 			Heyzap.HZIncentivizedAd.setDisplayListener (IncentivizedAdDisplayListener);
 			// Prefetches the video so it is ready when the player asks for it. After each showing
 			// the display listener fetches it again.
-			Heyzap.HZIncentivizedAd.Fetch ("continue-free");
-			Heyzap.HZVideoAd.Fetch("score-menu");
+			Heyzap.HZIncentivizedAd.fetch ("continue-free");
+			Heyzap.HZVideoAd.fetch("score-menu");
 			
 			Playhaven.init (androidAppToken, androidAppSecret, null);
 			PlayhavenManager.badgeCountRequestSucceededEvent += badgeCountRequestSucceededEvent;

@@ -128,7 +128,7 @@ public class MainMenu : MonoBehaviour
 		{
 			if(AppEventHandler.IsPlayerGameCenterAuthenticated())
 			{
-				GooglePlayManager.instance.ShowLeaderBoardById("LEADERBOARD_ID");
+				GooglePlayManager.instance.ShowLeaderBoardById(AppEventHandler.LeaderboardId);
 			}
 			else
 			{
