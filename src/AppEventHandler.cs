@@ -345,7 +345,7 @@ public class AppEventHandler :  MonoBehaviour {
 			SingletonPlayerPref.Instance.VideoRewardShown = false;
 			// Fetches again after every shown video so the next continue is ready.
 			Heyzap.HZIncentivizedAd.fetch ("continue-free");
-		} else if (state.Equals ("failed") && !tag.Equals ("continue-free")) {
+		} else if (state.Equals ("failed") && tag.Equals ("continue-free")) {
 			videoMessage.varBool = false;
 			NotificationCenter.defaultCenter.postNotification (videoMessage);
 			Heyzap.HZIncentivizedAd.fetch ("continue-free");

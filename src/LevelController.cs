@@ -463,8 +463,8 @@ public class LevelController : MonoBehaviour
 	private void OnPressedPlayAgain(Notification note)
 	{
 		// Score, speed-up threshold and spawn range are kept, so the run continues from the
-		// current score. Only the visuals, shake, game-over timer and colour flag return to their
-		// starting values.
+		// current score. Only the visuals, shake, game-over timer, colour flag and sprint flag return
+		// to their starting values.
 		state = GameState.OnPlayAgain;
 
 		//Deshabilitamos todos los botones de la pantalla de Game Over.
@@ -487,6 +487,7 @@ public class LevelController : MonoBehaviour
 		totalTimeForGameOver = 0;
 		alreadyChangeColor = false;
 		fadeOut = false;
+		screenTouchedAccel = false;
 		GameCamera.fieldOfView = CameraMinFovWhenAcceleration;
 	}
 	

@@ -1,6 +1,8 @@
 // Stand-in for the Heyzap ad SDK: there is no ad network here. fetch readies a tag, show puts the
 // ad "on screen" (one printed line) and reports to the display listener, and the ad stays until
-// the player closes it (the host's close command calls HZAd.Close).
+// the player closes it (the host's close command calls HZAd.Close). The network has no ad for the
+// tag that the setting HEYZAP_NO_FILL names, so fetching it readies nothing.
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -32,7 +34,10 @@ namespace Heyzap
 			fetched = needsFetch ? new HashSet<string>() : null;
 		}
 
-		internal void Fetch(string tag) { fetched.Add(tag); }
+		internal void Fetch(string tag)
+		{
+			if (Environment.GetEnvironmentVariable("HEYZAP_NO_FILL") != tag) fetched.Add(tag);
+		}
 
 		internal void Show(string tag)
 		{

@@ -22,15 +22,23 @@ public class RaceJobTests : Session
 	public void J10_FailedRewardedVideoLeadsToTheMenuWhichShowsTheAdOnce()
 	{
 		Prefs.PlaysNumber = 1;
+		System.Environment.SetEnvironmentVariable("HEYZAP_NO_FILL", "continue-free");
+		try { Do("wait 0.1"); }
+		finally { System.Environment.SetEnvironmentVariable("HEYZAP_NO_FILL", null); }
 		Race();
 		Lose();
-		HZIncentivizedAd.show("game-over");
+		HZIncentivizedAd.show("continue-free");
 		Assert.Contains("Dialog: Horse Racing Simulator: Sorry! there are no videos available at the moment.", Log);
 		int adsBefore = Count("video ad score-menu on screen");
 		Do("answer yes", "wait 1");
 		Assert.Equal("MainMenu", Engine.scene);
 		Assert.Equal(adsBefore + 1, Count("video ad score-menu on screen"));
 		Assert.False(Prefs.ShowAdRequested);
+		// The failure fetched the video again, so the next continue has it.
+		Race();
+		Lose();
+		HZIncentivizedAd.show("continue-free");
+		Assert.Equal(0, Time.timeScale);
 	}
 
 	[Fact]
