@@ -192,14 +192,15 @@ public class RaceJobTests : Session
 	[Fact]
 	public void J24_BuildingsLinePairsOnBothSidesAndAreRecycledAhead()
 	{
+		BuildingMovement[] Buildings() { return Engine.objects.Select(o => o.GetComponent<BuildingMovement>()).Where(b => b != null && b.isActiveAndEnabled).ToArray(); }
 		Race();
-		BuildingMovement[] buildings = Engine.objects.Select(o => o.GetComponent<BuildingMovement>()).Where(b => b != null && b.isActiveAndEnabled).ToArray();
+		BuildingMovement[] buildings = Buildings();
 		Assert.Equal(8, buildings.Length);
 		Assert.Equal(4, buildings.Count(b => b.IsRight));
 		Assert.All(buildings, b => Assert.Equal(Road.BuildingsActualSpeed[0], b.TerrainSpeed));
 		float farthest = buildings.Max(b => b.transform.position.z);
 		Do("wait 4");
-		buildings = Engine.objects.Select(o => o.GetComponent<BuildingMovement>()).Where(b => b != null && b.isActiveAndEnabled).ToArray();
+		buildings = Buildings();
 		Assert.Equal(8, buildings.Length);
 		Assert.All(buildings, b => Assert.True(b.transform.position.z > -42));
 		Assert.True(buildings.Max(b => b.transform.position.z) > farthest - 12 * 4 + 40);
