@@ -9,7 +9,7 @@ public class AppEventHandler :  MonoBehaviour {
 	public const string LeaderboardId = "YOUR_LEADERBOARD_ID";
 	private const string androidAppToken = "YOUR_PLAYHAVEN_APP_TOKEN";
 	private const string androidAppSecret = "YOUR_PLAYHAVEN_APP_SECRET";
-	private bool firstAppLauch;
+	private bool firstAppLaunch;
 	private bool isiOSorAndroid;
 	private Notification badgeMessage;
 	private Notification scoreMessage;
@@ -184,11 +184,11 @@ public class AppEventHandler :  MonoBehaviour {
 	{
 		get
 		{
-			return firstAppLauch;
+			return firstAppLaunch;
 		}
 		set
 		{
-			firstAppLauch = value;
+			firstAppLaunch = value;
 		}
 	}
 	

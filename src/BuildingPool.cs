@@ -156,8 +156,8 @@ public class BuildingPool : MonoBehaviour {
 	}
 	
 	void OnPlaceBuilding(Notification note) {
-		BoolNotification recheivedMessage = note as BoolNotification;
-		isRight = recheivedMessage.varBool;		
+		BoolNotification receivedMessage = note as BoolNotification;
+		isRight = receivedMessage.varBool;		
 
 		int indexToPlace = -1;
 		for (int i=0; i < Buildings.Length; i++) {
