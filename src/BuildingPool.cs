@@ -174,7 +174,6 @@ public class BuildingPool : MonoBehaviour {
 	}
 	
 	void ConfigureBuilding(int buildingIndex, bool sendIfRight) {
-		float bottomSizeScene;
 		// Buildings are placed in pairs. Every second call moves 42 past the last placed building,
 		// so both buildings of a pair share one z. Example: a last building at z=84 gives 126 for
 		// the next two.
@@ -188,12 +187,10 @@ public class BuildingPool : MonoBehaviour {
 		Buildings[buildingIndex].transform.position = new Vector3(0f,0,buildingPosition);
 		
 		if(sendIfRight) {
-			bottomSizeScene = 0;
 			foreach(Transform obj in Buildings[buildingIndex].transform) {
 				// Abs puts children on +x whichever side they were last used on. The left branch
 				// flips only positive x for the same reason.
-				bottomSizeScene = Mathf.Abs(obj.position.x);
-				obj.position = new Vector3(bottomSizeScene , obj.position.y, obj.position.z);
+				obj.position = new Vector3(Mathf.Abs(obj.position.x), obj.position.y, obj.position.z);
 				if(obj.tag != "Sidewalk") {
 					obj.eulerAngles = new Vector3(0,-90,0);
 				} else {
