@@ -173,7 +173,7 @@ public class BuildingPool : MonoBehaviour {
 		}
 	}
 	
-	void ConfigureBuilding(int buildingIndex, bool sendIfRight) {
+	void ConfigureBuilding(int buildingIndex, bool placeOnRight) {
 		// Buildings are placed in pairs. Every second call moves 42 past the last placed building,
 		// so both buildings of a pair share one z. Example: a last building at z=84 gives 126 for
 		// the next two.
@@ -186,7 +186,7 @@ public class BuildingPool : MonoBehaviour {
 		Buildings[buildingIndex].SetActive(true);
 		Buildings[buildingIndex].transform.position = new Vector3(0f,0,buildingPosition);
 		
-		if(sendIfRight) {
+		if(placeOnRight) {
 			foreach(Transform obj in Buildings[buildingIndex].transform) {
 				// Abs puts children on +x whichever side they were last used on. The left branch
 				// flips only positive x for the same reason.
@@ -212,7 +212,7 @@ public class BuildingPool : MonoBehaviour {
 		}
 		
 		BuildingLogic = Buildings[buildingIndex].GetComponent<BuildingMovement>();
-		BuildingLogic.IsRight = sendIfRight;
+		BuildingLogic.IsRight = placeOnRight;
 		lastBuilding = Buildings[buildingIndex].transform;
 	}
 	
