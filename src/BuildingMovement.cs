@@ -5,20 +5,20 @@ using UnityEngine;
 /// </summary>
 public class BuildingMovement : MonoBehaviour {
 	private const float DISTANCE_OUT_CAMERA = -42;
-	private Vector3 EndPoint;
+	private Vector3 velocity;
 	private bool isRight;
 	private BoolNotification boolMessage;
 	
 	public float TerrainSpeed = -15;
 	
 	void Start () {
-		EndPoint = new Vector3(0.0f,0.0f, TerrainSpeed);
+		velocity = new Vector3(0.0f,0.0f, TerrainSpeed);
 		boolMessage = new BoolNotification(NotificationType.OnSpawnBuilding, false);
 	}
 	
 	void LateUpdate () {
-		EndPoint.z = TerrainSpeed;
-		transform.Translate (EndPoint * Time.deltaTime);
+		velocity.z = TerrainSpeed;
+		transform.Translate (velocity * Time.deltaTime);
 		if (transform.position.z <= DISTANCE_OUT_CAMERA) {
 			sendNotificationToPool();
 		}
