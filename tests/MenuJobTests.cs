@@ -5,7 +5,7 @@ using Xunit;
 public class MenuJobTests : Session
 {
 	[Fact]
-	public void J01_BootSetsUpTheServicesAndOpensTheMenu()
+	public void BootSetsUpTheServicesAndOpensTheMenu()
 	{
 		Prefs.SoundOption = 0;
 		Do("wait 0.1");
@@ -19,7 +19,7 @@ public class MenuJobTests : Session
 	}
 
 	[Fact]
-	public void J02_LaunchAdWaitsForAnEarlierPlay()
+	public void LaunchAdWaitsForAnEarlierPlay()
 	{
 		Do("wait 1");
 		Assert.DoesNotContain("ad score-menu on screen", Log);
@@ -33,7 +33,7 @@ public class MenuJobTests : Session
 	}
 
 	[Fact]
-	public void J03_BackKeyAsksBeforeQuittingAndSaves()
+	public void BackKeyAsksBeforeQuittingAndSaves()
 	{
 		Do("wait 0.1", "tap Toggle", "back", "answer no");
 		Assert.False(Engine.quit);
@@ -44,7 +44,7 @@ public class MenuJobTests : Session
 	}
 
 	[Fact]
-	public void J04_PauseAndQuitSaveResumeReappliesSound()
+	public void PauseAndQuitSaveResumeReappliesSound()
 	{
 		Do("wait 0.1", "tap Toggle", "pause");
 		Start();
@@ -60,7 +60,7 @@ public class MenuJobTests : Session
 	}
 
 	[Fact]
-	public void J05_RememberedSignInReconnectsAndUnlocksReachedAchievements()
+	public void RememberedSignInReconnectsAndUnlocksReachedAchievements()
 	{
 		Prefs.PlayerConnected = 1;
 		Prefs.HighScore = 1200;
@@ -72,7 +72,7 @@ public class MenuJobTests : Session
 	}
 
 	[Fact]
-	public void J06_ScoreSyncKeepsTheHigherOfBoardAndLocal()
+	public void ScoreSyncKeepsTheHigherOfBoardAndLocal()
 	{
 		int loaded = 0;
 		NotificationCenter.defaultCenter.addListener(note => loaded++, NotificationType.OnScoreLoaded);
@@ -88,7 +88,7 @@ public class MenuJobTests : Session
 	}
 
 	[Fact]
-	public void J07_BadgeCountIsShownAndClearedByFreeGames()
+	public void BadgeCountIsShownAndClearedByFreeGames()
 	{
 		System.Environment.SetEnvironmentVariable("PLAYHAVEN_BADGE_more_games", "3");
 		try { Do("wait 0.1"); }
@@ -102,7 +102,7 @@ public class MenuJobTests : Session
 	}
 
 	[Fact]
-	public void J08_FailedOrEmptyPlacementsFallBackToAnInterstitial()
+	public void FailedOrEmptyPlacementsFallBackToAnInterstitial()
 	{
 		Do("wait 0.1", "tap FreeGames");
 		Assert.Equal(1, Count("Heyzap: interstitial ad main-menu on screen"));
@@ -112,7 +112,7 @@ public class MenuJobTests : Session
 	}
 
 	[Fact]
-	public void J09_AdOnScreenFreezesTheGameAndPausesAudioOnlyWithSoundOn()
+	public void AdOnScreenFreezesTheGameAndPausesAudioOnlyWithSoundOn()
 	{
 		Do("wait 0.1", "tap FreeGames");
 		Assert.Equal(0, Time.timeScale);
@@ -125,7 +125,7 @@ public class MenuJobTests : Session
 	}
 
 	[Fact]
-	public void J11_SoundToggleStoresTheOptionAndMusicPlays()
+	public void SoundToggleStoresTheOptionAndMusicPlays()
 	{
 		Do("wait 0.1");
 		Assert.True(Find<MusicManager>("MusicManager").IsMusicPlaying());
@@ -139,7 +139,7 @@ public class MenuJobTests : Session
 	}
 
 	[Fact]
-	public void J12_LeaderboardShowsTheBoardOrAsksToSignIn()
+	public void LeaderboardShowsTheBoardOrAsksToSignIn()
 	{
 		Do("wait 0.1", "tap Leaderboard", "answer no");
 		Assert.DoesNotContain("signed in", Log);
@@ -150,7 +150,7 @@ public class MenuJobTests : Session
 	}
 
 	[Fact]
-	public void J13_PlayStoresTheModeDisablesTheMenuAndFadesIntoTheRace()
+	public void PlayStoresTheModeDisablesTheMenuAndFadesIntoTheRace()
 	{
 		Do("wait 0.1", "tap Multiplayer", "tap Play", "wait 0.25");
 		Assert.True(Prefs.Multiplayer);
@@ -161,7 +161,7 @@ public class MenuJobTests : Session
 	}
 
 	[Fact]
-	public void J14_LaterMenuVisitsFadeIn()
+	public void LaterMenuVisitsFadeIn()
 	{
 		Do("wait 0.1");
 		Assert.Equal(0, Find<UITexture>("SceneFade").alpha);

@@ -6,7 +6,7 @@ using Xunit;
 public class RaceJobTests : Session
 {
 	[Fact]
-	public void J10_CompletedRewardedVideoContinuesTheRun()
+	public void CompletedRewardedVideoContinuesTheRun()
 	{
 		Race();
 		Lose();
@@ -19,7 +19,7 @@ public class RaceJobTests : Session
 	}
 
 	[Fact]
-	public void J10_FailedRewardedVideoLeadsToTheMenuWhichShowsTheAdOnce()
+	public void FailedRewardedVideoLeadsToTheMenuWhichShowsTheAdOnce()
 	{
 		Prefs.PlaysNumber = 1;
 		System.Environment.SetEnvironmentVariable("HEYZAP_NO_FILL", "continue-free");
@@ -42,7 +42,7 @@ public class RaceJobTests : Session
 	}
 
 	[Fact]
-	public void J15_IntroFadesTheHintsSlidesGoAndRunsTheHorseIn()
+	public void IntroFadesTheHintsSlidesGoAndRunsTheHorseIn()
 	{
 		Do("wait 0.1", "tap Play", "wait 1.5");
 		Assert.InRange(Find<UILabel>("TapToAccelerate").alpha, 0.5f, 1f);
@@ -58,7 +58,7 @@ public class RaceJobTests : Session
 	}
 
 	[Fact]
-	public void J16_ScoreCountsDoubleWhileSprintingAndUnlocksAchievementsOnce()
+	public void ScoreCountsDoubleWhileSprintingAndUnlocksAchievementsOnce()
 	{
 		Prefs.PlayerConnected = 1;
 		Race();
@@ -76,7 +76,7 @@ public class RaceJobTests : Session
 	}
 
 	[Fact]
-	public void J17_EveryThreeHundredPointsSpeedsTheRoadUp()
+	public void EveryThreeHundredPointsSpeedsTheRoadUp()
 	{
 		Race();
 		PlayUntil(300);
@@ -89,7 +89,7 @@ public class RaceJobTests : Session
 	}
 
 	[Fact]
-	public void J18_RightHalfJumpsLeftHalfSprints()
+	public void RightHalfJumpsLeftHalfSprints()
 	{
 		Race();
 		Do("touch 0 1000 360 began", "wait 0.3");
@@ -106,7 +106,7 @@ public class RaceJobTests : Session
 	}
 
 	[Fact]
-	public void J19_ObstaclesComeDownTheRoadAndHitTheHorse()
+	public void ObstaclesComeDownTheRoadAndHitTheHorse()
 	{
 		Race();
 		Assert.True(Until(() => Obstacles.Length > 0, 3));
@@ -117,7 +117,7 @@ public class RaceJobTests : Session
 	}
 
 	[Fact]
-	public void J19_JumpingClearsAnObstacle()
+	public void JumpingClearsAnObstacle()
 	{
 		Race();
 		Assert.True(Until(() => Obstacles.Any(p => p.z < 3), 12));
@@ -126,7 +126,7 @@ public class RaceJobTests : Session
 	}
 
 	[Fact]
-	public void J20_HitsDrainTheBarShakeTheCameraAndSlowTheRoad()
+	public void HitsDrainTheBarShakeTheCameraAndSlowTheRoad()
 	{
 		Race();
 		Vector3 camera = Find<Camera>("Camera").transform.position;
@@ -139,7 +139,7 @@ public class RaceJobTests : Session
 	}
 
 	[Fact]
-	public void J21_LosingShowsGameOverOrReturnsToTheMultiplayerMenu()
+	public void LosingShowsGameOverOrReturnsToTheMultiplayerMenu()
 	{
 		Race();
 		Assert.True(Until(() => Life == 0));
@@ -158,7 +158,7 @@ public class RaceJobTests : Session
 	}
 
 	[Fact]
-	public void J22_PlayAgainRestoresTheRunAndKeepsTheScore()
+	public void PlayAgainRestoresTheRunAndKeepsTheScore()
 	{
 		Race();
 		Lose();
@@ -174,7 +174,7 @@ public class RaceJobTests : Session
 	}
 
 	[Fact]
-	public void J23_ReturnToMenuCountsThePlay()
+	public void ReturnToMenuCountsThePlay()
 	{
 		Prefs.PlaysNumber = 1;
 		Race();
@@ -190,7 +190,7 @@ public class RaceJobTests : Session
 	}
 
 	[Fact]
-	public void J24_BuildingsLinePairsOnBothSidesAndAreRecycledAhead()
+	public void BuildingsLinePairsOnBothSidesAndAreRecycledAhead()
 	{
 		BuildingMovement[] Buildings() { return Engine.objects.Select(o => o.GetComponent<BuildingMovement>()).Where(b => b != null && b.isActiveAndEnabled).ToArray(); }
 		Race();
